@@ -93,7 +93,7 @@ namespace Bravaria.Linq.Criterion
 
             public System.Linq.Expressions.Expression Modify()
             {
-                return this.Visit(_expression);
+                return System.Linq.Expressions.Expression.Lambda(this.Visit(_expression.Body), _parameter);
             }
 
             protected override System.Linq.Expressions.Expression VisitParameter(System.Linq.Expressions.ParameterExpression p)
