@@ -45,7 +45,7 @@ namespace Bravaria.Linq.Criterion
             }
 
             this.PropertyName = propertyName;
-            this.Values = values;
+            this.Values = values.ToArray();
         }
 
         /// <summary>

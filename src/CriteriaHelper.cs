@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Bravaria.Linq.Criterion
@@ -78,8 +80,52 @@ namespace Bravaria.Linq.Criterion
             using (var stream = new MemoryStream(bytes))
             {
                 var formatter = new BinaryFormatter();
+                formatter.Binder = new CriteriaBinder<T>();
 
                 return (Criteria<T>)formatter.Deserialize(stream);
+            }
+        }
+
+        /// <summary>
+        /// 検索条件を組み立てる型だけをデシリアライズさせるバインダー
+        /// </summary>
+        private class CriteriaBinder<T> : SerializationBinder
+            where T : class
+        {
+            private static readonly Type[] AllowedTypes =
+            {
+                typeof(object), typeof(string), typeof(decimal), typeof(DateTime), typeof(DateTimeOffset), typeof(TimeSpan), typeof(Guid),
+                typeof(Nullable<>), typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), Type.GetType("System.Collections.Generic.GenericEqualityComparer`1"),
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName, false);
+
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new SerializationException("type not allowed: " + typeName);
+                }
+
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsAllowed))
+                {
+                    return false;
+                }
+
+                var definition = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
+
+                return definition.Assembly == typeof(CriteriaHelper).Assembly || definition.Assembly == typeof(T).Assembly
+                    || definition.IsPrimitive || definition.IsEnum || AllowedTypes.Contains(definition);
             }
         }
     }

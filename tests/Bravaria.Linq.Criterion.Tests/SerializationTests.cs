@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Runtime.Serialization;
 using Xunit;
 using static Bravaria.Linq.Criterion.Tests.CriteriaTests;
 
@@ -31,6 +32,9 @@ namespace Bravaria.Linq.Criterion.Tests
 			criteria.AddOrder("Age", ListSortDirection.Descending);
 			criteria.AddOrder(p => p.Name, true);
 			AssertRoundTrips(criteria, "Bob,Eve,Ann");
+
+			var foreign = CriteriaHelper.SerializeToString(new Criteria<Person>(new EqExpression<Person>("Name", new Version(1, 0))));
+			Assert.Throws<SerializationException>(() => CriteriaHelper.DeserializeFromString<Person>(foreign));
 		}
 
 		[Fact]
