@@ -31,8 +31,6 @@ namespace Bravaria.Linq.Criterion
 
         public override System.Linq.Expressions.Expression ToLinqExpression(Criteria<T> criteria, System.Linq.Expressions.ParameterExpression parameter)
         {
-            var type = typeof(T);
-
             var exp = System.Linq.Expressions.Expression.And(
                 LHS.ToLinqExpression(criteria, parameter),
                 RHS.ToLinqExpression(criteria, parameter));

@@ -54,8 +54,6 @@ namespace Bravaria.Linq.Criterion
 
         public override System.Linq.Expressions.Expression ToLinqExpression(Criteria<T> criteria, System.Linq.Expressions.ParameterExpression parameter)
         {
-            var type = typeof(T);
-
             var lo = new GeExpression<T>(this.PropertyName, this.LO);
             var hi = new LeExpression<T>(this.PropertyName, this.HI);
 

@@ -33,8 +33,6 @@ namespace Bravaria.Linq.Criterion
 
         public override System.Linq.Expressions.Expression ToLinqExpression(Criteria<T> criteria, System.Linq.Expressions.ParameterExpression parameter)
         {
-            var type = typeof(T);
-
             var lhs = ExpressionHelper.CrateNestExpressionProperty<T>(this.PropertyName, parameter);
             var rhs = Expression.Constant(this.Value, lhs.Type);
 

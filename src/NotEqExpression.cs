@@ -23,8 +23,6 @@ namespace Bravaria.Linq.Criterion
 
 		public override Expression ToLinqExpression(Criteria<T> criteria, ParameterExpression parameter)
 		{
-			var type = typeof(T);
-
 			var property = ExpressionHelper.CrateNestExpressionProperty<T>(PropertyName,parameter);
 			// Value must be null or assignable to the property type; a boxed long for an int
 			// property throws here.

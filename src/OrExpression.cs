@@ -21,8 +21,6 @@ namespace Bravaria.Linq.Criterion
 
 		public override Expression ToLinqExpression(Criteria<T> criteria, ParameterExpression parameter)
 		{
-			var type = typeof(T);
-
 			var lhsExpression = LHS.ToLinqExpression(criteria, parameter);
 			var rhsExpression = RHS.ToLinqExpression(criteria, parameter);
 			// Both sides use the same parameter, so they test the same record. Or on bool operands
