@@ -147,7 +147,7 @@ System.Linq.Expressions.Expression.Lambda<Func<T, bool>>(
             System.Linq.Expressions.Expression orderExpression = source.Expression;
 
             string orderByMethodName = "OrderBy";
-            string orderByThenMethodName = "OrderByDescending";
+            string orderByDescendingMethodName = "OrderByDescending";
 
             foreach (OrderBy<T> order in this.Orders)
             {
@@ -155,12 +155,12 @@ System.Linq.Expressions.Expression.Lambda<Func<T, bool>>(
 
                 orderExpression = System.Linq.Expressions.Expression.Call(
                     typeof(Queryable),
-                    order.SortDirection == System.ComponentModel.ListSortDirection.Ascending ? orderByMethodName : orderByThenMethodName,
+                    order.SortDirection == System.ComponentModel.ListSortDirection.Ascending ? orderByMethodName : orderByDescendingMethodName,
                     new Type[] { source.ElementType, selector.Type },
                     orderExpression, System.Linq.Expressions.Expression.Lambda(selector, new System.Linq.Expressions.ParameterExpression[] { Criteria<T>.Parameter }));
 
                 orderByMethodName = "ThenBy";
-                orderByThenMethodName = "ThenByDescending";
+                orderByDescendingMethodName = "ThenByDescending";
             }
 
             return source.Provider.CreateQuery<T>(orderExpression);
