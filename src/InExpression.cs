@@ -37,7 +37,7 @@ namespace Bravaria.Linq.Criterion
 			// to build.
 			var compareExpressions = Values.Select(value =>
 			{
-				return (Expression)Expression.Equal(selector, Expression.Constant(value, typeof(TValue)));
+				return Expression.Equal(selector, Expression.Constant(value, typeof(TValue)));
 			});
 
 			// Aggregate throws on an empty value list. With values 1,2,3 this builds (p==1 | p==2)

@@ -28,7 +28,7 @@ namespace Bravaria.Linq.Criterion
         /// </summary>
         /// <param name="predicate"></param>
         public LambdaExpression(System.Linq.Expressions.Expression<Func<T, bool>> predicate)
-            : this(predicate as System.Linq.Expressions.LambdaExpression, new object[0])
+            : this(predicate, new object[0])
         {
         }
 
